@@ -1,0 +1,55 @@
+using System;
+using System.CodeDom.Compiler;
+using Android.Runtime;
+using Android.Widget;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Graphics;
+using Android.Util;
+using Android.Content.Res;
+using Java.Interop;
+
+namespace TorriVo.Droid
+{
+	[GeneratedCode("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+	public partial class Resource
+	{
+		public partial class Attribute
+		{
+
+			static Attribute ()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+			}
+
+			private Attribute ()
+			{
+			}
+		}
+		public class Boolean
+		{
+			
+			// aapt resource value: 0x7f040000
+			public const int abc_action_bar_embed_tabs = 2130968576;
+			
+			// aapt resource value: 0x7f040001
+			public const int abc_config_actionMenuItemAllCaps = 2130968577;
+			
+			// aapt resource value: 0x7f040002
+			public const int config_materialPreferenceIconSpaceReserved = 2130968578;
+			
+			// aapt resource value: 0x7f040003
+			public const int mtrl_btn_textappearance_all_caps = 2130968579;
+			
+			static Boolean ()
+			{
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+			}
+
+			private Boolean ()
+			{
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using MvvmCross.ViewModels;
+
+namespace TorriVo.Core.ViewModels
+{
+    /// <summary>
+    /// Error is zero so an unset color is distinguishable from Normal.
+    /// </summary>
+    public enum TypedAnswerColor
+    {
+        Error = 0,
+        Red,
+        Yellow,
+        Green,
+        Normal,
+    }
+
+}
