@@ -71,7 +71,7 @@ namespace TorriVo.Core
         /// <summary>
         /// Inverse of ResolveId; 10051213 decodes back to (5, 1, 2, true, 3).
         /// </summary>
-        public static (int verbId, MoodType mood, TenseType tense, bool isperfect, PronounType pronoun) PropertiesFromId(int id)
+        public static (int VerbId, MoodType Mood, TenseType tense, bool isperfect, PronounType pronoun) PropertiesFromId(int id)
         {
             // Zero is treated as "no id" and returns the error tuple instead of decoding to verbId
             // -1000.

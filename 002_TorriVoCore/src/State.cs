@@ -38,6 +38,40 @@ namespace TorriVo.Core
 		public Queues Queues { get; }
 		public bool IsProVersion { get; private set; }
 
+		public State(IDatabaseService databaseService, IStoreReview storeReview)
+		{
+			_databaseService = databaseService;
+			_storeReview = storeReview;
+			_messenger = new Lazy<IMvxMessenger>(() => Mvx.IoCProvider.Resolve<IMvxMessenger>());
+
+			// The simple indicative tenses are free and the only ones enabled by default; every
+			// other paradigm needs the pro version and is switched on in the paradigm settings.
+			var simpleIndicative = Paradigm.ValidParadigms().Where(item => item.Mood == MoodType.Indicative && !item.IsPerfect).Select(item => item.Key);
+			_freeParadigms = new HashSet<string>(simpleIndicative);
+			_paradigmsEnabledByDefault = new HashSet<string>(simpleIndicative);
+
+			_allVerbs = _databaseService.SelectVerbs();
+			_verbsById = _allVerbs.ToDictionary(item => item.Id);
+			_verbsBySpanishName = _allVerbs.ToDictionary(item => item.Spanish);
+			foreach (var irregularity in _databaseService.SelectIrregularities())
+			{
+				_verbsById[irregularity.VerbId].Irregularity = irregularity;
+			}
+
+			// Pro is restored only from a purchase saved on this device.
+			var storedDeviceId = Preferences.Get("IsProVersion", null);
+			IsProVersion = !string.IsNullOrEmpty(storedDeviceId) && storedDeviceId == GetDeviceId();
+			CheckLegacyId(storedDeviceId);
+
+			// Must run before anything writes LastLaunch.
+			MigrateDisabledVerbs();
+			_disabledVerbsIds = _databaseService.SelectDisabledVerbIds();
+			_verbFormsHealth = _databaseService.SelectVerbFormsHealth();
+
+			Queues = new Queues(this);
+			UpdateVerbTranslations();
+		}
+
 		public int ReviewLaunchCounter
 		{
 			get => Preferences.Get(nameof(ReviewLaunchCounter), 0);
@@ -281,9 +315,9 @@ namespace TorriVo.Core
 		{
 			// A paradigm with no saved value uses its membership in _paradigmsEnabledByDefault.
 			bool defaultValue = _paradigmsEnabledByDefault.Contains(paradigm.Key);
-			// The present imperative may still be saved under the old shared key; it is moved to
-			// the new key before reading, and removing the old key makes this a one-time move.
-			if (paradigm.Mood == MoodType.Imperative && paradigm.Tense == TenseType.Present)
+			// The affirmative imperative may still be saved under the old shared key; it is moved
+			// to the new key before reading, and removing the old key makes this a one-time move.
+			if (paradigm.Mood == MoodType.Imperative && paradigm.Tense == TenseType.None)
 			{
 				MigrateOldImperativeKey("paradigm_" + paradigm.Key);
 			}

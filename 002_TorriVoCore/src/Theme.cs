@@ -91,7 +91,7 @@ namespace TorriVo.Core
                 var setting = StyleSetting;
 
                 // By system
-                if (setting == ThemeStyleSetting.System)
+                if (setting == ThemeStyleSetting.Auto)
                 {
                     // System is chosen but no delegate is set yet: this falls through to Light.
                     if (_delegate != null)
@@ -116,7 +116,7 @@ namespace TorriVo.Core
         {
             // Stored in Preferences as an int, defaulting to System. Reordering the enum values
             // would remap the choice users already saved.
-            get => (ThemeStyleSetting) Preferences.Get(nameof(StyleSetting), (int) ThemeStyleSetting.System);
+            get => (ThemeStyleSetting) Preferences.Get(nameof(StyleSetting), (int) ThemeStyleSetting.Auto);
             set
             {
                 // Setting the same value again writes nothing and fires no style change.
@@ -469,7 +469,7 @@ namespace TorriVo.Core
         private void OnSystemStyleChanged(ThemeStyle newStyle)
         {
             // A system change is ignored while the user has explicitly chosen Light or Dark.
-            if (StyleSetting == ThemeStyleSetting.System)
+            if (StyleSetting == ThemeStyleSetting.Auto)
             {
                 Dlog.Info("Needs new style");
                 ApplyStyle(newStyle);

@@ -110,9 +110,10 @@ namespace TorriVo.Core
 
 		public RegularityType GerundRegularity()
 		{
-			// The lemma drops the last two characters. Examples: "leer" gives "le", so "leyendo"
-			// is Orthography; "poder" gives "pod", so "pudiendo" is Irregular.
-			var lemma = Spanish.Substring(0, Spanish.Length - 2);
+			// The lemma drops the ending, and "se" too for an always-reflexive verb. Examples:
+			// "leer" gives "le", so "leyendo" is Orthography; "poder" gives "pod", so "pudiendo" is
+			// Irregular; "tenderse" gives "tend".
+			var lemma = Spanish.Substring(0, Spanish.Length - (Reflexive == Reflexive.Always ? 4 : 2));
 
 			// We accept strings like "tendiéndose" as valid spellings of "tenderse".
 			if (this.Reflexive == Reflexive.Always)
@@ -150,7 +151,7 @@ namespace TorriVo.Core
 		public RegularityType ParticipleRegularity()
 		{
 			// Examples: "leer" with "leído" is Orthography; "hacer" with "hecho" is Irregular.
-			var lemma = Spanish.Substring(0, Spanish.Length - 2);
+			var lemma = Spanish.Substring(0, Spanish.Length - (Reflexive == Reflexive.Always ? 4 : 2));
 
 			// "crear" → "creado"
 			var isRegular =

@@ -1,5 +1,4 @@
 using System;
-using TorriVo.Core.Services;
 using Microsoft.Extensions.Logging;
 
 namespace TorriVo.Core.Utils

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using TorriVo.Core.Controls.TableView;
 using Humanizer;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;

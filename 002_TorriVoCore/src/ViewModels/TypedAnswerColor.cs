@@ -8,9 +8,9 @@ namespace TorriVo.Core.ViewModels
     public enum TypedAnswerColor
     {
         Error = 0,
-        Red,
-        Yellow,
-        Green,
+        Incorrect,
+        Missing,
+        Correct,
         Normal,
     }
 

@@ -128,7 +128,7 @@ namespace TorriVo.Core.ViewModels
 			}
 		}
 
-		private string LabelForPerson(PronounType pronoun)
+		internal static string LabelForPerson(PronounType pronoun)
 		{
 			switch (pronoun)
 			{

@@ -113,7 +113,7 @@ namespace TorriVo.Core.ViewModels
                 if (Verb.Id == queueInfo.VerbId)
                 {
                     if (queueInfo.Mood == MoodType.Subjunctive) SelectedSegment = Selection.Subjunctive;
-                    else if (queueInfo.Mood == MoodType.Imperative) SelectedSegment = Selection.Others;
+                    else if (queueInfo.Mood == MoodType.Imperative || queueInfo.Mood == MoodType.Progressive) SelectedSegment = Selection.Others;
                     else SelectedSegment = Selection.Indicative; // default
                 }
             }
