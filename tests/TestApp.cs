@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -41,7 +42,7 @@ namespace TorriVo.Tests
         {
             var sections = (System.Collections.Generic.List<SectionViewModel>)screen.GetType().GetProperty("Sections").GetValue(screen);
             return sections.SelectMany(s => s.Items).OfType<T>()
-                .Single(item => (string)item.GetType().GetProperty("Label").GetValue(item) == label);
+                .Single(item => item.GetType().GetProperty("Label")?.GetValue(item) as string == label);
         }
 
         /// <summary>
@@ -59,6 +60,19 @@ namespace TorriVo.Tests
             {
                 billing.ReportPurchaseOf(null);
             }
+        }
+
+        /// <summary>
+        /// Every answer practice serves until nothing is left, without rating.
+        /// </summary>
+        public static HashSet<string> DrawAll(this PracticeViewModel practice)
+        {
+            var answers = new HashSet<string>();
+            while (practice.HiddenAnswer.Length > 0 && answers.Add(practice.HiddenAnswer))
+            {
+                practice.RateTypedAnswer(null);
+            }
+            return answers;
         }
 
         /// <summary>

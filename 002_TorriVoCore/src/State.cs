@@ -129,19 +129,22 @@ namespace TorriVo.Core
 		{
 			get => Preferences.Get(nameof(ReminderTime), new DateTime(2011, 1, 1, 19, 0, 0, DateTimeKind.Local));
 			set {
-				// Ignore the date portion. Always set the reminder time to the next upcoming time.
-				var now = DateTime.Now;
-				// Example: at 20:30, picking 19:00 stores tomorrow 19:00 and picking 21:00 stores
-				// today 21:00. A time equal to the current minute also moves to tomorrow.
-				var reminderTime = new DateTime(now.Year, now.Month, now.Day, value.Hour, value.Minute, 0);
-				if (reminderTime.Hour < now.Hour || (reminderTime.Hour == now.Hour && reminderTime.Minute <= now.Minute))
-				{
-					reminderTime = reminderTime.AddDays(1.0);
-				}
-
-				Preferences.Set(nameof(ReminderTime), reminderTime);
+				Preferences.Set(nameof(ReminderTime), NextReminderTime(value));
 				UpdateReminders();
 			}
+		}
+		private static DateTime NextReminderTime(DateTime value)
+		{
+			// Ignore the date portion. Always set the reminder time to the next upcoming time.
+			var now = DateTime.Now;
+			// Example: at 20:30, picking 19:00 stores tomorrow 19:00 and picking 21:00 stores
+			// today 21:00. A time equal to the current minute also moves to tomorrow.
+			var reminderTime = new DateTime(now.Year, now.Month, now.Day, value.Hour, value.Minute, 0);
+			if (reminderTime.Hour < now.Hour || (reminderTime.Hour == now.Hour && reminderTime.Minute <= now.Minute))
+			{
+				reminderTime = reminderTime.AddDays(1.0);
+			}
+			return reminderTime;
 		}
 		public bool UseVoseo
 		{
@@ -692,7 +695,8 @@ namespace TorriVo.Core
 					Title = Tools.GetText("RemindersViewModel", "notification.title"),
 					Schedule = new NotificationRequestSchedule
 					{
-						NotifyTime = ReminderTime,
+						// The stored time may have passed since it was chosen.
+						NotifyTime = NextReminderTime(ReminderTime),
 						RepeatType = NotificationRepeat.Daily,
 					},
 				};

@@ -42,7 +42,7 @@ namespace TorriVo.Core.ViewModels
 			set { SetProperty(ref _sections, value); }
 		}
 
-		public enum Scope { None, Enabled, Disabled }
+		public enum Scope { All, Enabled, Disabled }
 
 		public bool SortAlphabetically
 		{
