@@ -11,7 +11,7 @@ using MvvmCross.Plugin.Color.Platforms.Android.Binding;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(typeof(RootViewModel), Resource.Id.fragment_content, true, IsCacheableFragment = false)]
+    [MvxFragmentPresentation(typeof(RootViewModel), Resource.Id.content_frame, true, IsCacheableFragment = false)]
     public class HistoryView : TableFragment<HistoryViewModel>
     {
         private TextView _emptyLabel;

@@ -13,7 +13,6 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.ConstraintLayout.Widget;
 using AndroidX.RecyclerView.Widget;
-using Droid.Adapters;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;
@@ -32,14 +31,13 @@ using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
 using AndroidX.Core.Content;
 using TorriVo.Core;
-using TorriVo.Core.Repositories;
 using TorriVo.Core.ViewModels;
 using TorriVo.Droid.Bindings;
 using Xamarin.Essentials;
 
 namespace TorriVo.Droid
 {
-    [MvxFragmentPresentation(typeof(RootViewModel), Resource.Id.ContentFrame, AddToBackStack = true, IsCacheableFragment = true)]
+    [MvxFragmentPresentation(typeof(RootViewModel), Resource.Id.inner_content_frame, AddToBackStack = true, IsCacheableFragment = true)]
     public class PracticeView : MvxFragment<PracticeViewModel>, ViewTreeObserver.IOnGlobalLayoutListener
     {
         #region Attributes
@@ -768,7 +766,7 @@ namespace TorriVo.Droid
             {
                 cardHeight = MathF.Round(layoutHeight * 0.4f);
             }
-            else if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Tall)
+            else if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Long)
             {
                 translationCenter = 0.24f;
                 verbCenter = 0.4f;
@@ -802,7 +800,7 @@ namespace TorriVo.Droid
                 rateHintPosition = ViewModel.UseTypingToAnswer ? 0.90f : 0.72f;
                 rateContainerHeight = MathF.Round(cardHeight * 0.25f);
             }
-            else if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Tall)
+            else if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Long)
             {
                 pronounCenter = 0.18f;
                 paradigmCenter = 0.53f;
@@ -825,7 +823,7 @@ namespace TorriVo.Droid
                 answerCenter = 0.65f;
                 rateContainerHeight = MathF.Round(cardHeight * 0.3f);
                 rateContainerPadding *= 0.75f;
-                if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Tall)
+                if (DeviceDisplay.MainDisplayInfo.Aspect() == AspectType.Long)
                 {
                     translationCenter = 0.0f;
                     verbCenter = 0.2f;
@@ -1204,7 +1202,7 @@ namespace TorriVo.Droid
             _incorrectBtnContainer.Visibility = ViewStates.Gone;
             _incorrectBtnContainer.TouchDelegate = null;
             _correctBtnContainer.Visibility = ViewStates.Gone;
-            _incorrectBtnContainer.TouchDelegate = null;
+            _correctBtnContainer.TouchDelegate = null;
         }
 
         private void RemoveTypingButtons()

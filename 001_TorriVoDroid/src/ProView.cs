@@ -41,7 +41,7 @@ namespace TorriVo.Droid
             // OnGlobalLayout swaps in the tiled picture.
             _coloredBackground.SetBackgroundColor(ViewModel.Theme.Active.ToNativeColor());
 
-            if (ViewModel.Theme.Style == ThemeStyle.Modern)
+            if (ViewModel.Theme.Style == ThemeStyle.Dark)
             {
                 _coloredBackground.Alpha = 0.95f;
             }
@@ -53,7 +53,7 @@ namespace TorriVo.Droid
             // its guideline to 11%.
             switch (ExtensionsDroid.Aspect(DeviceDisplay.MainDisplayInfo))
             {
-                case AspectType.High:
+                case AspectType.Short:
                     _coloredBackground.SetHeightPercent(0.33f);
                     picture.SetHeightPercent(1f);
                     // 0.08f / 1f is just 0.08.
@@ -80,7 +80,7 @@ namespace TorriVo.Droid
             var buyButton = _view.FindViewById<Button>(Resource.Id.button);
             buyButton.SetTypeface(FontCache.Heavy, TypefaceStyle.Normal);
 
-            if (ViewModel.Theme.Style == ThemeStyle.Modern)
+            if (ViewModel.Theme.Style == ThemeStyle.Dark)
             {
                 buyButton.Alpha = 0.95f;
             }

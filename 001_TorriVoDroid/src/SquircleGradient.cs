@@ -41,7 +41,7 @@ namespace TorriVo.Droid
 
             // The aspect is re-read each time the bounds change, so the shape follows the current
             // display.
-            if (((ScreenAspect)DeviceDisplay.MainDisplayInfo.Aspect()) >= TorriVo.ScreenAspect.SQUARE)
+            if (DeviceDisplay.MainDisplayInfo.Aspect() >= AspectType.Short)
             {
                 // The radius is 11% of the width, e.g. a width of 400 gives 44.
                 var radius = MathF.Round(width * 0.11f);

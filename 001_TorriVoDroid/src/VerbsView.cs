@@ -18,7 +18,7 @@ using System;
 using MvvmCross.Plugin.Color.Platforms.Android.Binding;
 using MvvmCross.Plugin.Color;
 using Android.Views.InputMethods;
-using SectionedRecyclerViewAdapter;
+using static TorriVo.Droid.SectionedRecyclerViewAdapter;
 using Android.Graphics;
 using Google.Android.Material.Slider;
 using MvvmCross.Converters;

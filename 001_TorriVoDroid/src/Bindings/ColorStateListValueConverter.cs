@@ -4,6 +4,7 @@ using System.Globalization;
 using Color = System.Drawing.Color;
 using MvvmCross;
 using Android.Content.Res;
+using Android.Runtime;
 using MvvmCross.Plugin.Color.Platforms.Android;
 using static TorriVo.Droid.ExtensionsDroid;
 using Android.Animation;
