@@ -474,7 +474,8 @@ namespace MvvmCross.Plugin.WebBrowser
 namespace MvvmCross.Logging
 {
     /// <summary>
-    /// The logger factory that the host registers, for code that logs outside a view model.
+    /// Logs through the factory the host registers; here so that the namespace the app names
+    /// exists.
     /// </summary>
     public static class MvxLogHost
     {

@@ -278,7 +278,7 @@ namespace TorriVo.Core.ViewModels
             Pronoun = VerbProfileCellViewModel.LabelForPerson(pronoun);
             UpdateParadigmColors();
             RateIconsAreVisible = false;
-            RateHint = string.Empty;
+            RateHint = _state.ShowRateAnswerHint ? Tools.GetText(this, "hint.rate") : string.Empty;
             TapHint = Tools.GetText(this, UseTypingToAnswer ? "hint.typing.line" : "hint.show");
 
             // The view takes a change of HiddenAnswer for a new card and of Answer for a reset,
@@ -377,7 +377,6 @@ namespace TorriVo.Core.ViewModels
             {
                 Answer = HiddenAnswer;
                 RateIconsAreVisible = RateAnswers;
-                RateHint = _state.ShowRateAnswerHint ? Tools.GetText(this, "hint.rate") : string.Empty;
                 TapHint = RateAnswers ? string.Empty : Tools.GetText(this, "hint.continue");
                 if (_state.AutoPronounceAnswers)
                 {
