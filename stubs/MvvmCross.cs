@@ -272,16 +272,16 @@ namespace MvvmCross.ViewModels
             GetType().Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && t.GetConstructors().Any());
     }
 
+    /// <summary>
+    /// The app hands hints no bundle, so none is kept.
+    /// </summary>
     public class MvxBundle
     {
-        public IDictionary<string, string> Data { get; }
-        public MvxBundle(IDictionary<string, string> data = null) { Data = data ?? new Dictionary<string, string>(); }
     }
 
     public class MvxPresentationHint
     {
-        public MvxBundle Body { get; }
-        public MvxPresentationHint(MvxBundle body = null) { Body = body ?? new MvxBundle(); }
+        public MvxPresentationHint(MvxBundle body = null) { }
     }
 
     public class MvxClosePresentationHint : MvxPresentationHint
