@@ -83,9 +83,14 @@ namespace TorriVo.Example
         {
             if (hint is ActivateTabHint tabHint)
             {
-                // As the root view does: select the tab, whose selection navigates to it.
+                // As the root view does: the Pro tab leaves once bought, then the tab is selected,
+                // whose selection navigates to it.
+                _ = Root.ProTabWasRemoved;
                 var index = Root.TabIndexForViewModel(tabHint.ViewModelType);
-                Root.BottomNavigationItemSelectedCommand.Execute(Root.Tabs[index].TabId);
+                if (index < Root.Tabs.Count)
+                {
+                    Root.BottomNavigationItemSelectedCommand.Execute(Root.Tabs[index].TabId);
+                }
             }
             else if (hint is MvxClosePresentationHint closeHint && Screens.Remove(closeHint.ViewModelToClose))
             {

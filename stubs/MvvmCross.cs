@@ -474,11 +474,9 @@ namespace MvvmCross.Plugin.WebBrowser
 namespace MvvmCross.Logging
 {
     /// <summary>
-    /// Logs through the factory the host registers; here so that the namespace the app names
-    /// exists.
+    /// Here so that the namespace the app names exists.
     /// </summary>
     public static class MvxLogHost
     {
-        public static ILogger GetLog<T>() => Mvx.IoCProvider.Resolve<ILoggerFactory>().CreateLogger(typeof(T).Name);
     }
 }

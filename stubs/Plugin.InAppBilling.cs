@@ -11,12 +11,10 @@ namespace Plugin.InAppBilling
     public enum ItemType
     {
         InAppPurchase,
-        Subscription,
     }
 
     public enum PurchaseState
     {
-        Unknown,
         Purchased,
         Restored,
         PaymentPending,
@@ -39,7 +37,6 @@ namespace Plugin.InAppBilling
     public class InAppBillingPurchaseException : Exception
     {
         public PurchaseError PurchaseError { get; }
-        public InAppBillingPurchaseException(PurchaseError error) : base(error.ToString()) { PurchaseError = error; }
     }
 
     public class InAppBillingProduct

@@ -8,9 +8,7 @@ namespace Plugin.LocalNotification
 {
     public enum NotificationRepeat
     {
-        No,
         Daily,
-        Weekly,
     }
 
     public class NotificationRequestSchedule

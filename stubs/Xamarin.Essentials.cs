@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials, whose served build throws off a device. Preferences do the real
 // work, kept in a file in the app's data folder so that settings survive a restart; the device,
-// its display, the app's version and the mail composer are plain stand-ins for this machine.
+// its display, the app's name and version and the mail composer are plain stand-ins for this machine.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -83,9 +83,7 @@ namespace Xamarin.Essentials
 
     public enum DeviceType
     {
-        Unknown,
         Physical,
-        Virtual,
     }
 
     public readonly struct DevicePlatform : IEquatable<DevicePlatform>
@@ -147,6 +145,7 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
+        public static string PackageName => System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name;
         public static string VersionString => typeof(AppInfo).Assembly.GetName().Version.ToString(2);
         public static string BuildString => typeof(AppInfo).Assembly.GetName().Version.Build.ToString(CultureInfo.InvariantCulture);
     }

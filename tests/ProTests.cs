@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using MvvmCross.Navigation;
+using Plugin.InAppBilling;
 using TorriVo.Core.ViewModels;
 using Xunit;
 
@@ -21,7 +23,7 @@ namespace TorriVo.Tests
             host.BuyPro();
 
             Assert.True(pro.IsProVersion);
-            Assert.True(host.Root.ProTabWasRemoved);
+            await host.Resolve<IMvxNavigationService>().ChangePresentation(new ActivateTabHint(typeof(SettingsViewModel)));
             Assert.DoesNotContain(host.Root.Tabs, t => t is ProViewModel);
             host.State().PracticeOnly("bailar");
             Assert.Equal("bailar", host.Tab<PracticeViewModel>().VerbName);
@@ -29,7 +31,7 @@ namespace TorriVo.Tests
         }
 
         [Fact]
-        public async Task RestoreWithNothingPurchasedFails()
+        public async Task RestoreFailsWithNothingPurchasedAndUnlocksAPurchaseTheStoreHolds()
         {
             var host = await TestApp.StartAsync();
             var pro = host.Tab<ProViewModel>();
@@ -40,6 +42,19 @@ namespace TorriVo.Tests
 
             Assert.True(failed);
             Assert.False(pro.IsProVersion);
+
+            var billing = (InAppBillingImplementation)CrossInAppBilling.Current;
+            billing.ReportPurchaseOf("pro");
+            try
+            {
+                await billing.PurchaseAsync("pro", ItemType.InAppPurchase);
+                pro.RestorePurchaseCommand.Execute();
+            }
+            finally
+            {
+                billing.ReportPurchaseOf(null);
+            }
+            Assert.True(pro.IsProVersion);
         }
     }
 }

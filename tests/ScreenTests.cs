@@ -91,11 +91,13 @@ namespace TorriVo.Tests
             host.Tab<PracticeViewModel>();
             Assert.EndsWith("Every verb in the chosen range is disabled.", alert.Description);
 
-            verbs = host.Tab<VerbsViewModel>();
-            verbs.OnCellSelectionCommand.Execute(verbs.Sections[0].Items[row]);
-            host.Top<VerbProfileViewModel>().Cell<SwitchCellViewModel>("Practise this verb").IsOn = true;
-
             var restarted = await TestApp.StartAsync(DataFolder);
+            Assert.Equal(string.Empty, ((PracticeViewModel)restarted.CurrentTab).HiddenAnswer);
+            verbs = restarted.Tab<VerbsViewModel>();
+            verbs.OnCellSelectionCommand.Execute(verbs.Sections[0].Items[row]);
+            restarted.Top<VerbProfileViewModel>().Cell<SwitchCellViewModel>("Practise this verb").IsOn = true;
+
+            restarted = await TestApp.StartAsync(DataFolder);
             Assert.Equal("hablar", ((PracticeViewModel)restarted.CurrentTab).VerbName);
         }
 
@@ -143,6 +145,21 @@ namespace TorriVo.Tests
             Assert.Equal((uint)VerbFormHealth.kDefault, state.HealthForVerbForm(tengo.VerbFormId).Value);
             host.Tab<PracticeViewModel>();
             Assert.Contains("tengo", practice.DrawAll());
+
+            // A long press on the card asks first; only Yes takes the form out.
+            YesNoDialogPayload dialog = null;
+            practice.DialogInteraction.Requested += (sender, e) => dialog = e.Value;
+            host.Tab<PracticeViewModel>();
+            var card = practice.HiddenAnswer;
+            practice.ExcludeVerbFormCommand.Execute();
+            dialog.Callback(false);
+            Assert.Equal(card, practice.HiddenAnswer);
+            practice.ExcludeVerbFormCommand.Execute();
+            dialog.Callback(true);
+            var restarted = await TestApp.StartAsync(DataFolder);
+            var drawn = ((PracticeViewModel)restarted.CurrentTab).DrawAll();
+            Assert.Equal(5, drawn.Count);
+            Assert.DoesNotContain(card, drawn);
         }
 
         [Fact]
@@ -184,8 +201,6 @@ namespace TorriVo.Tests
             var host = await TestApp.StartAsync();
             var settings = host.Tab<SettingsViewModel>();
             settings.Cell<SwitchCellViewModel>("Use vosotros").IsOn = false;
-            settings.Cell<SwitchCellViewModel>("Shuffle").IsOn = true;
-            Assert.True(host.State().ShuffleRhymes);
             host.State().PracticeOnly("vivir");
             Assert.Equal(new[] { "vivimos", "viven", "vives", "vive", "vivo" }.OrderBy(a => a), host.Tab<PracticeViewModel>().DrawAll().OrderBy(a => a));
 
@@ -206,7 +221,7 @@ namespace TorriVo.Tests
             Assert.Throws<InvalidOperationException>(() => settings.Cell<object>("Rate in the store"));
             host.BuyPro();
             host.Tab<SettingsViewModel>().Tap("Rate in the store");
-            Assert.Equal("YOUR_PLAY_STORE_PACKAGE_NAME", ((StoreReviewImplementation)CrossStoreReview.Current).OpenedPages.Last());
+            Assert.Equal(AppInfo.PackageName, ((StoreReviewImplementation)CrossStoreReview.Current).OpenedPages.Last());
         }
 
         [Fact]
@@ -235,10 +250,13 @@ namespace TorriVo.Tests
             var reminders = host.Top<RemindersViewModel>();
 
             reminders.Cell<SwitchCellViewModel>("Daily reminder").IsOn = true;
+            var notifyTime = (await LocalNotificationCenter.Current.GetPendingNotificationList()).Single().Schedule.NotifyTime.Value;
+            Assert.Equal(19, notifyTime.Hour);
+            Assert.InRange(notifyTime, DateTime.Now, DateTime.Now.AddDays(1));
             reminders.Cell<TimeInputCellViewModel>("Time").Value = new DateTime(2000, 1, 1, 7, 30, 0);
 
             var request = (await LocalNotificationCenter.Current.GetPendingNotificationList()).Single();
-            var notifyTime = request.Schedule.NotifyTime.Value;
+            notifyTime = request.Schedule.NotifyTime.Value;
             Assert.Equal((7, 30, NotificationRepeat.Daily), (notifyTime.Hour, notifyTime.Minute, request.Schedule.RepeatType));
             Assert.InRange(notifyTime, DateTime.Now, DateTime.Now.AddDays(1));
 

@@ -666,7 +666,7 @@ namespace TorriVo.Core
 				}
 				else if (DeviceInfo.Platform == DevicePlatform.Android)
 				{
-					_storeReview.OpenStoreReviewPage("YOUR_PLAY_STORE_PACKAGE_NAME");
+					_storeReview.OpenStoreReviewPage(AppInfo.PackageName);
 				}
 			}
 			else

@@ -93,7 +93,7 @@ namespace TorriVo.Core
                 // By system
                 if (setting == ThemeStyleSetting.Auto)
                 {
-                    // System is chosen but no delegate is set yet: this falls through to Light.
+                    // Auto is chosen but no delegate is set yet: this falls through to Light.
                     if (_delegate != null)
                     {
                         return _delegate.SystemStyle;
@@ -106,7 +106,7 @@ namespace TorriVo.Core
                     return ThemeStyle.Dark;
                 }
 
-                // encompasses Light and System (not found)
+                // encompasses Light and Auto (not found)
                 return ThemeStyle.Light;
             }
         }
@@ -114,7 +114,7 @@ namespace TorriVo.Core
         // Style Setting
         public ThemeStyleSetting StyleSetting
         {
-            // Stored in Preferences as an int, defaulting to System. Reordering the enum values
+            // Stored in Preferences as an int, defaulting to Auto. Reordering the enum values
             // would remap the choice users already saved.
             get => (ThemeStyleSetting) Preferences.Get(nameof(StyleSetting), (int) ThemeStyleSetting.Auto);
             set
@@ -123,7 +123,7 @@ namespace TorriVo.Core
                 if (StyleSetting != value)
                 {
                     Preferences.Set(nameof(StyleSetting), (int) value);
-                    // The colours apply straight away; when the setting is System, the resolved
+                    // The colours apply straight away; when the setting is Auto, the resolved
                     // style comes from the delegate.
                     ApplyStyle(Style);
                 }

@@ -59,10 +59,6 @@ namespace TorriVo.Core.ViewModels
             {
                 Unlock();
             }
-            else if (_billingService.LastExceptionMessage != null)
-            {
-                Dlog.Warning(_billingService.LastExceptionMessage);
-            }
         }
 
         private async Task RestorePurchaseAsync()
