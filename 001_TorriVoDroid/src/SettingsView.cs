@@ -9,7 +9,7 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
-using SectionedRecyclerViewAdapter;
+using static TorriVo.Droid.SectionedRecyclerViewAdapter;
 using Orientation = Android.Gestures.Orientation;
 
 namespace TorriVo.Droid

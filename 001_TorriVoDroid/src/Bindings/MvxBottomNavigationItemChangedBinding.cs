@@ -20,7 +20,7 @@ namespace TorriVo.Droid.Bindings
             view.ItemSelected += OnItemSelected;
         }
 
-        public override Type TargetValueType => typeof(ICommand);
+        public override Type TargetType => typeof(ICommand);
 
         public override MvxBindingMode DefaultMode => MvxBindingMode.OneWay;
 
