@@ -45,8 +45,10 @@ namespace TorriVo.Droid
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
-            // Billing finds the current activity through Xamarin.Essentials.
+            // The core's preferences, app info, mail and store review use Xamarin.Essentials;
+            // billing finds the current activity through .NET MAUI Essentials.
             Xamarin.Essentials.Platform.Init(this, bundle);
+            Microsoft.Maui.ApplicationModel.Platform.Init(this, bundle);
             // Android 8 and later show a notification only on a channel.
             LocalNotificationCenter.CreateNotificationChannel();
             _notificationsEnabledToken = Mvx.IoCProvider.Resolve<IMvxMessenger>().SubscribeOnMainThread<State.NotificationsEnabledMessage>(OnNotificationsEnabled);

@@ -8,6 +8,7 @@ using MvvmCross.Platforms.Android.Core;
 using MvvmCross.Platforms.Android.Presenters;
 using TorriVo.Core.Utils;
 using MvvmCross.IoC;
+using MvvmCross.Plugin;
 
 namespace TorriVo.Droid
 {
@@ -25,6 +26,16 @@ namespace TorriVo.Droid
                         "BottomNavigationSelectedBindingKey",
                         (view) => new Bindings.MvxBottomNavigationItemChangedBinding(view)
                     );
+        }
+
+        public override void LoadPlugins(IMvxPluginManager pluginManager)
+        {
+            base.LoadPlugins(pluginManager);
+            // Assemblies load lazily on Android, so the scan misses these plugins: the colour and
+            // visibility converters and the web browser task are registered here.
+            pluginManager.EnsurePluginLoaded<MvvmCross.Plugin.Color.Platforms.Android.Plugin>();
+            pluginManager.EnsurePluginLoaded<MvvmCross.Plugin.Visibility.Platforms.Android.Plugin>();
+            pluginManager.EnsurePluginLoaded<MvvmCross.Plugin.WebBrowser.Platforms.Android.Plugin>();
         }
 
         protected override IMvxAndroidViewPresenter CreateViewPresenter()
