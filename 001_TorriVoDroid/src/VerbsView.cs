@@ -243,12 +243,15 @@ namespace TorriVo.Droid
                 case Resource.Id.action_search_disabled:
                     ViewModel!.SelectedScope = VerbsViewModel.Scope.Disabled;
                     break;
+                default:
+                    // Other ids, such as Up on a verb profile shown over this list, go on to
+                    // their own handlers.
+                    return base.OnOptionsItemSelected(item);
             }
 
-            // Runs for every item, including ids not handled above.
             UpdateMenuItems();
 
-            // Every item counts as handled, so no other handler receives it.
+            // The items above are handled here, so no other handler receives them.
             return true;
         }
 
