@@ -32,8 +32,11 @@ namespace TorriVo.Tests
             Assert.Equal((formId, 5u, 4u), (record.VerbFormId, record.OldHealth, record.NewHealth));
             Assert.Equal("1/100", practice.ProgressText);
 
+            // A tap on a rate button's area before the answer shows only reveals it.
             var nextId = state.Queues.CurrentVerbFormId;
-            practice.ShowAnswerCommand.Execute();
+            practice.RateIncorrectCommand.Execute();
+            Assert.Equal(practice.HiddenAnswer, practice.Answer);
+            Assert.Single(state.SelectPracticeHistory());
             practice.RateIncorrectCommand.Execute();
             Assert.Equal(VerbFormHealth.kDefault + 1, (int)state.HealthForVerbForm(nextId).Value);
         }

@@ -96,8 +96,9 @@ namespace TorriVo.Core.ViewModels
 
             ShowAnswerCommand = new MvxCommand(ShowAnswerOrNext);
             ExcludeVerbFormCommand = new MvxCommand(AskToExcludeVerbForm);
-            RateIncorrectCommand = new MvxCommand(() => Rate(false));
-            RateCorrectCommand = new MvxCommand(() => Rate(true));
+            // Until the rate icons show, their touch areas act as a tap on the card.
+            RateIncorrectCommand = new MvxCommand(() => { if (RateIconsAreVisible) Rate(false); else ShowAnswerOrNext(); });
+            RateCorrectCommand = new MvxCommand(() => { if (RateIconsAreVisible) Rate(true); else ShowAnswerOrNext(); });
             ShowHistoryCommand = new MvxCommand(() => _navigationService.Navigate<HistoryViewModel>());
             ShowVerbProfileCommand = new MvxCommand(ShowVerbProfile);
             PronounceCommand = new MvxCommand(Pronounce);
