@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Android;
 using Android.App;
+using Android.Content;
 using Android.Content.PM;
 using Android.Content.Res;
 using Android.OS;
@@ -36,6 +37,7 @@ namespace TorriVo.Droid
 
         private BottomNavigationView _bottomNavigation;
         private MvxSubscriptionToken _notificationsEnabledToken;
+        private bool _exactAlarmsWereAsked;
 
         public event Action<ThemeStyle> SystemStyleChanged;
 
@@ -81,6 +83,16 @@ namespace TorriVo.Droid
         {
             base.OnResume();
             RemoveProItemIfNeeded();
+            // Back from the exact alarm settings: once they are allowed, the refused reminder is
+            // scheduled again. The mark is cleared either way, so a refusal is not asked again here.
+            if (_exactAlarmsWereAsked)
+            {
+                _exactAlarmsWereAsked = false;
+                if (((AlarmManager)GetSystemService(AlarmService)).CanScheduleExactAlarms())
+                {
+                    ViewModel.State.UseReminders = true;
+                }
+            }
         }
 
         /// <summary>
@@ -140,7 +152,9 @@ namespace TorriVo.Droid
         }
 
         /// <summary>
-        /// Android 13 and later show notifications only once the user allows them.
+        /// Android 13 and later show notifications only once the user allows them. Once they are
+        /// allowed, Android 12 and later set a reminder's exact alarm only when the user allows exact
+        /// alarms for the app in the settings.
         /// </summary>
         private void OnNotificationsEnabled(State.NotificationsEnabledMessage message)
         {
@@ -148,6 +162,11 @@ namespace TorriVo.Droid
                 && ContextCompat.CheckSelfPermission(this, Manifest.Permission.PostNotifications) != Permission.Granted)
             {
                 ActivityCompat.RequestPermissions(this, new[] { Manifest.Permission.PostNotifications }, kNotificationsPermissionRequest);
+            }
+            else if (Build.VERSION.SdkInt >= BuildVersionCodes.S && !((AlarmManager)GetSystemService(AlarmService)).CanScheduleExactAlarms())
+            {
+                _exactAlarmsWereAsked = true;
+                StartActivity(new Intent(Android.Provider.Settings.ActionRequestScheduleExactAlarm, Android.Net.Uri.Parse("package:" + PackageName)));
             }
         }
 

@@ -10,7 +10,6 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using MvvmCross.ViewModels;
 using static TorriVo.Droid.SectionedRecyclerViewAdapter;
-using Orientation = Android.Gestures.Orientation;
 
 namespace TorriVo.Droid
 {
