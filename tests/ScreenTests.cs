@@ -31,8 +31,11 @@ namespace TorriVo.Tests
             rhymes.ShowAnswerOrNextCommand.Execute();
             rhymes.ShowAnswerOrNextCommand.Execute();
             Assert.Equal(0, rhymes.AnswersLeft);
+            var changed = new List<string>();
+            rhymes.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             rhymes.ShowAnswerOrNextCommand.Execute();
             Assert.Equal(2, rhymes.AnswersLeft);
+            Assert.Equal(new[] { "Pairs", "AnswersLeft" }, changed);
 
             var settings = host.Tab<SettingsViewModel>();
             settings.Cell<SwitchCellViewModel>("Translation to Spanish").IsOn = true;

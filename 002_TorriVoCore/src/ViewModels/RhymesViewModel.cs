@@ -112,8 +112,8 @@ namespace TorriVo.Core.ViewModels
             UpdateLastStates();
 
             var verbs = _state.VerbsForRhyme(_state.Queues.CurrentRhyme);
-            // Set through the field, so no change notification is raised here; the view sees the
-            // new count along with the Pairs update.
+            // Set through the field, and its change is raised after Pairs, so the view never reads
+            // the new count against the old pairs.
             _answersLeft = verbs.Count;
 
             var pairs = new List<KeyValuePair<string, string>>();
@@ -136,6 +136,7 @@ namespace TorriVo.Core.ViewModels
 
             // Pairs is set last so the view receives a list that is already complete and shuffled.
             Pairs = pairs;
+            RaisePropertyChanged(nameof(AnswersLeft));
         }
 
         private void UpdateLastStates()

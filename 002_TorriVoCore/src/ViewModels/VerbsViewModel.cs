@@ -223,18 +223,12 @@ namespace TorriVo.Core.ViewModels
 
 			foreach (var group in verbGroups)
 			{
+				// One index title a section, its block's number: "3" for "201–300".
+				SectionIndexTitles.Add(((int)((group.First().Rank - 1) / 100f) + 1).ToString());
+
 				var section = new SectionViewModel(group.Key, null);
 				section.Items.AddRange(group);
 				sections.Add(section);
-			}
-
-			// Index titles count list size, not ranks: 150 filtered verbs give titles 1 and 2 even
-			// if their ranks span more blocks.
-			var chunks = (int)Math.Ceiling(verbs.Count / 100f);
-
-			for (var i = 1; i <= chunks; i++)
-			{
-				SectionIndexTitles.Add(i.ToString());
 			}
 			
 			return sections;
