@@ -78,5 +78,13 @@ namespace TorriVo.Droid
                 _emptyLabel.Visibility = ViewStates.Gone;
             }
         }
+
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+
+            // The label went with the old view. OnStart adds a new one to the next view.
+            _emptyLabel = null;
+        }
     }
 }

@@ -34,12 +34,14 @@ namespace TorriVo.Droid
         
         public void SetViewModel([NotNull] SingleSelectionCellViewModel viewModel)
         {
+            // Handlers are removed before the checked state is pushed, so setting Checked here
+            // does not write back to the view model, and so rebinding never subscribes twice. The
+            // view model's handler is removed from the view model bound before.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
             _text.Text = _viewModel.Label;
 
-            // Handlers are removed before the checked state is pushed, so setting Checked here
-            // does not write back to the view model, and so rebinding never subscribes twice.
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _radioBtn.CheckedChange -= OnCheckedChange;
             _theme.StyleChanged -= OnThemeStyleChanged;
             
@@ -97,6 +99,8 @@ namespace TorriVo.Droid
                 // reachable after disposal.
                 _theme.StyleChanged -= OnThemeStyleChanged;
                 _radioBtn.CheckedChange -= OnCheckedChange;
+                // The view model may outlive the row as well.
+                _viewModel.PropertyChanged -= OnPropertyChanged;
 
                 _text.Dispose();
                 _radioBtn.Dispose();

@@ -195,6 +195,10 @@ namespace TorriVo.Droid {
         }
 
         public void SetViewModel(SwitchCellViewModel viewModel) {
+            // The handler leaves the view model bound before, so only the current one drives
+            // the row.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
             _text.Text = _viewModel.Label;
             // The handler is off while Checked is set, so a programmatic update is not written
@@ -203,7 +207,6 @@ namespace TorriVo.Droid {
             _switch.Checked = _viewModel.IsOn;
             _switch.CheckedChange += OnCheckedChange;
 
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             _switch.Enabled = _viewModel.InputEnabled;
             _viewModel.PropertyChanged += OnPropertyChanged;
 

@@ -20,9 +20,12 @@ namespace TorriVo.Droid
 
         public override void Draw(Canvas canvas)
         {
-            // Clipping first confines the gradient to the traced outline.
+            // Clipping first confines the gradient to the traced outline; the saved state is
+            // restored after, so what is drawn next on the canvas is not clipped.
+            canvas.Save();
             canvas.ClipPath(_path);
             base.Draw(canvas);
+            canvas.Restore();
         }
 
         protected override void OnBoundsChange(Rect bounds)

@@ -45,11 +45,13 @@ namespace TorriVo.Droid
         
         public void SetViewModel([NotNull] TimeInputCellViewModel viewModel)
         {
+            // Removed first, from the view model bound before, so rebinding never leaves a
+            // handler on an old view model or adds it twice.
+            if (_viewModel != null)
+                _viewModel.PropertyChanged -= OnPropertyChanged;
             _viewModel = viewModel;
             _text.Text = _viewModel.Label;
 
-            // Removed first so rebinding the same view model does not add the handler twice.
-            _viewModel.PropertyChanged -= OnPropertyChanged;
             UpdateTime();
             _viewModel.PropertyChanged += OnPropertyChanged;
 

@@ -193,15 +193,18 @@ namespace TorriVo.Droid
 
             public void SetViewModel(VerbProfileCellViewModel viewModel)
             {
+                // The handler leaves the view model bound before, so a recycled row follows only
+                // its current one.
+                if (_viewModel != null)
+                    _viewModel.ExclusionChanged -= OnExclusionChanged;
                 _viewModel = viewModel;
 
                 Pronoun.Text = _viewModel.PronounLabel;
                 Conjugation.Text = _viewModel.ConjugatedVerb;
 
-                // Removing before adding keeps at most one handler per source when the holder is
-                // bound again to the same theme or view model.
+                // Removing before adding keeps at most one handler when the holder is bound again
+                // to the same theme.
                 _theme.StyleChanged -= OnThemeStyleChanged;
-                _viewModel.ExclusionChanged -= OnExclusionChanged;
                 // Applies the current state immediately. The handlers cover later changes.
                 UpdateStyle();
 

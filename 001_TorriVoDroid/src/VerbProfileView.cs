@@ -69,6 +69,8 @@ namespace TorriVo.Droid
             _tabs.AddTab(impTab);
 
             _recyclerView = view.FindViewById<RecyclerView>(Resource.Id.clientList);
+            // Once per view, so a restart adds no second decoration, touch helper or handler.
+            SetupSwipeController();
             // Subscribed only after the tabs exist. TabLayout selects the first tab added, and
             // handling that would reset SelectedSegment to the first mood.
             _tabs.TabSelected += OnTabSelected;
@@ -89,7 +91,6 @@ namespace TorriVo.Droid
             _linearLayoutManager = new LinearLayoutManager(Activity) {Orientation = LinearLayoutManager.Vertical};
             _recyclerView.SetAdapter(_adapter);
             _recyclerView.SetLayoutManager(_linearLayoutManager);
-            SetupSwipeController();
 
             // Needs both the adapter and the layout manager, so it must come after they are
             // attached.

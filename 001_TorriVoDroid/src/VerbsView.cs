@@ -56,6 +56,8 @@ namespace TorriVo.Droid
             HasOptionsMenu = true;
 
             _recyclerView = view.FindViewById<RecyclerView>(Resource.Id.verbRecyclerView);
+            // Once per view, so a restart adds no second decoration, touch helper or handler.
+            SetupSwipeController();
 
             var set = this.CreateBindingSet<VerbsView, VerbsViewModel>();
             var converter = new MvxNativeColorValueConverter();
@@ -73,15 +75,13 @@ namespace TorriVo.Droid
         {
             base.OnStart();
 
-            // The adapter and swipe controller are created on every start, not once per view. The
-            // handlers removed in OnDestroyView belong to the latest ones.
+            // The adapter is created on every start, not once per view. The handler removed in
+            // OnDestroyView belongs to the latest one.
             _adapter = new VerbRecyclerViewAdapter(ViewModel!);
             _adapter.OnItemClicked += OnVerbSelected;
 
             _recyclerView!.SetAdapter(_adapter);
             _recyclerView.SetLayoutManager(new LinearLayoutManager(Activity) { Orientation = LinearLayoutManager.Vertical } );
-
-            SetupSwipeController();
         }
 
         public override void OnResume()
